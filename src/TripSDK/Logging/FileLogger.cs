@@ -57,25 +57,25 @@ namespace Logging
             {
                 string strMonthName = DateTime.Today.ToString("MMMM",
                     new System.Globalization.CultureInfo("en-US"));
-                result = ConfigurationManager.AppSettings["LogPath"].ToString() + "\\";
-                result += "Logs\\";
+                result = ConfigurationManager.AppSettings["LogPath"].ToString() + Path.DirectorySeparatorChar;
+                result += "Logs" + Path.DirectorySeparatorChar;
                 if (!Directory.Exists(result + DateTime.Today.Year))
                 {
                     Directory.CreateDirectory(result + DateTime.Today.Year);
                 }
-                result = result + DateTime.Today.Year + "\\";
+                result = result + DateTime.Today.Year + Path.DirectorySeparatorChar;
                 if (!Directory.Exists(result + strMonthName))
                 {
                     Directory.CreateDirectory(result + strMonthName);
                 }
-                result = result + strMonthName + "\\";
+                result = result + strMonthName + Path.DirectorySeparatorChar;
                 if (_LogType.ToLower() == "logimei")
                 {
                     if (!Directory.Exists(result + "IMEI_Filtered"))
                     {
                         Directory.CreateDirectory(result + "IMEI_Filtered");
                     }
-                    result += "IMEI_Filtered" + "\\";
+                    result += "IMEI_Filtered" + Path.DirectorySeparatorChar;
                 }
                 else
                 {
