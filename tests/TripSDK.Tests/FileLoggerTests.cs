@@ -153,7 +153,7 @@ namespace TripSDK.Tests
         {
             FileLogger.WriteToFile("Order 1", "debug");
             FileLogger.WriteToFile("IMEI check", "startimei", "1001");
-            Assert.Equal("<br>-> Order 1<br>-> IMEI check", LogText);
+            Assert.Equal("<br>-> Order 1<br>-> OrderDetailID : 1001 , IMEI check", LogText);
         }
     }
 }

@@ -23,7 +23,7 @@ namespace Logging
             }
             catch (Exception ex)
             {
-                logError("Class : FileLogger , Method : LogDebug", ex);
+                logError("Class : FileLogger , Method : LogDebug", ex, OrderDetailID);
             }
         }
         public static void logError(string msg, Exception ex, string OrderDetailID = "")
@@ -207,10 +207,15 @@ namespace Logging
                 {
                     strAction = "debug";
                 }
+                if (!string.IsNullOrEmpty(Btag)) //Ties the entry to its order
+                {
+                    _message = "OrderDetailID : " + Btag + " , " + _message;
+                }
                 StringBuilder strLog = LogsStyle(_message, strAction.ToLower().Trim());
-                StreamWriter swriter = new StreamWriter(strPath, true);
-                swriter.Write(strLog.ToString());
-                swriter.Close();
+                using (StreamWriter swriter = new StreamWriter(strPath, true))
+                {
+                    swriter.Write(strLog.ToString());
+                }
                 #endregion
             }
             catch (Exception exp)
